@@ -44,6 +44,12 @@ namespace ZalriTra.Planow
         public int mode { get; set; }
         public int editingId { get; set; }
         public string uuid { get; set; }
+
+        public void Deconstruct(out int editingId, out string uuid)
+        {
+            editingId = this.editingId;
+            uuid = this.uuid;
+        }
     }
     public class MessageResponse
     {

@@ -58,10 +58,10 @@ namespace ZalriTra.Cockpit.Services
             ServiceAuthInfo = serviceAuthInfo;
             ConfirmViewOnlyDownload = confirmViewOnlyDownload;
             LaunchKouteizu = launchKouteizu;
-            PregareClient = new PregareClient(serviceAuthInfo.ServiceURL);
+            PregareClient = new Pregare.PregareClient(serviceAuthInfo.ServiceURL);
         }
 
-        private PregareClient PregareClient { get; }
+        private Pregare.PregareClient PregareClient { get; }
 
         /// <summary>
         /// Builds the browser page for a project or multi-project; "%2C" is the URL-encoded comma
