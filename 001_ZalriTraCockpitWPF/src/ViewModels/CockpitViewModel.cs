@@ -18,6 +18,7 @@ using ZalriTra.Cockpit.Utils;
 using ZalriTra.Cockpit.WPF.Commands;
 using ZalriTra.Cockpit.WPF.Properties;
 using MessageBox = ModernWpf.MessageBox;
+using BadRequestResponse = ZalriTra.Planow.MessageResponse;
 
 namespace ZalriTra.Cockpit.WPF.ViewModels
 {
@@ -371,7 +372,7 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
                 return;
             }
             MessageBoxDialog.Show(
-                Resources.UpdatedSuccessfully, Resources.KzdUploadSuccessful,
+                string.Format(Resources.UpdatedSuccessfully, proc.ProjectName), Resources.KzdUploadSuccessful,
                 MessageBoxButton.OK, MessageBoxImage.None);
         }
         private async Task KillUranCallback(object unused)
