@@ -165,6 +165,18 @@ namespace ZalriTra.Cockpit.Tests
         }
 
         [Fact]
+        public async Task AWrongEditingPairIsNotFoundAndLeavesTheFileAlone()
+        {
+            var client = new ZalriTra.Planow.PlanowClient(Servers.PlanowUrl);
+            await client.Authenticate("alice", "alice-pw");
+            var file = Editor.TempFile("kept");
+
+            await Assert.ThrowsAsync<NotFoundException>(() => client.ExclusiveEditDownload(999, "no-such-uuid", null, file));
+
+            Assert.Equal("kept", File.ReadAllText(file.FullName));
+        }
+
+        [Fact]
         public async Task SignInFailuresRaiseTheirOwnExceptions()
         {
             await Assert.ThrowsAsync<UnauthorizedException>(() => Planow("alice", new Editor(), password: "wrong").Authenticate());
