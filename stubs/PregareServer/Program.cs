@@ -17,6 +17,15 @@ string UserOf(HttpContext ctx)
     return header.StartsWith("Bearer ") && tokens.TryGetValue(header.Substring(7), out var user) ? user : null;
 }
 
+Project ProjectOf(int id) => seed.Projects.FirstOrDefault(p => p.Id == id);
+
+/// <summary>
+/// A 409 while another user holds the project's check-out, else null.
+/// </summary>
+IResult HeldByOther(Project project, string user) => project.CheckedOutBy != null && project.CheckedOutBy != user
+    ? Results.Conflict(new { message = "The project is checked out by another user." })
+    : null;
+
 IEnumerable<Project> InDisplaySet(List<Project> projects, int conditionId) =>
     conditionId == 0 ? projects : projects.Where(p => seed.DisplaySets.Any(d => d.Id == conditionId && d.Members.Contains(p.Id)));
 
@@ -38,9 +47,9 @@ async Task<IResult> Upload(HttpContext ctx, Project project)
     {
         return Results.NotFound();
     }
-    if (project.CheckedOutBy != null && project.CheckedOutBy != UserOf(ctx))
+    if (HeldByOther(project, UserOf(ctx)) is { } conflict)
     {
-        return Results.Conflict(new { message = "The project is checked out by another user." });
+        return conflict;
     }
     var form = await ctx.Request.ReadFormAsync();
     using var data = new MemoryStream();
@@ -84,19 +93,19 @@ app.MapGet("/api/v2/multi-projects", (int conditionId) =>
     InDisplaySet(seed.MultiProjects, conditionId).Select(p => new { id = p.Id, code = p.Code, name = p.Name }));
 
 app.MapGet("/api/v2/projects/{id:int}", (int id) =>
-    seed.Projects.FirstOrDefault(p => p.Id == id) is { } p
+    ProjectOf(id) is { } p
         ? Results.Json(new { id = p.Id, code = p.Code, name = p.Name, checkedOut = p.CheckedOutBy != null })
         : Results.NotFound());
 
 app.MapGet("/api/v2/projects/{id:int}/schedules", (int id) =>
-    seed.Projects.FirstOrDefault(p => p.Id == id) is { } p
+    ProjectOf(id) is { } p
         ? Results.Json(p.Schedules.Select(s => new { id = s.Id, deleted = s.Deleted }))
         : Results.NotFound());
 
 app.MapPost("/api/v2/projects/{id:int}/schedules/check-out", async (HttpContext ctx, int id) =>
 {
     var user = UserOf(ctx);
-    var project = seed.Projects.FirstOrDefault(p => p.Id == id);
+    var project = ProjectOf(id);
     if (project == null)
     {
         return Results.NotFound();
@@ -105,9 +114,9 @@ app.MapPost("/api/v2/projects/{id:int}/schedules/check-out", async (HttpContext 
     {
         return Results.Json(new { message = "You may not edit this project." }, statusCode: 403);
     }
-    if (project.CheckedOutBy != null && project.CheckedOutBy != user)
+    if (HeldByOther(project, user) is { } conflict)
     {
-        return Results.Conflict(new { message = "The project is checked out by another user." });
+        return conflict;
     }
     var body = await ctx.Request.ReadFromJsonAsync<Dictionary<string, JsonElement>>();
     if (body.TryGetValue("templateId", out var templateId) && !project.Schedules.Any(s => !s.Deleted))
@@ -128,24 +137,24 @@ app.MapPost("/api/v2/projects/{id:int}/schedules/check-out", async (HttpContext 
 
 app.MapPost("/api/v2/projects/{id:int}/schedules/cancel-check-out", (HttpContext ctx, int id) =>
 {
-    var project = seed.Projects.FirstOrDefault(p => p.Id == id);
+    var project = ProjectOf(id);
     if (project == null)
     {
         return Results.NotFound();
     }
-    if (project.CheckedOutBy != null && project.CheckedOutBy != UserOf(ctx))
+    if (HeldByOther(project, UserOf(ctx)) is { } conflict)
     {
-        return Results.Conflict(new { message = "The project is checked out by another user." });
+        return conflict;
     }
     project.CheckedOutBy = null;
     return Results.Json(new { message = "Check-out cancelled" });
 });
 
-app.MapGet("/api/v2/projects/{id:int}/schedules/latest", (int id) => Latest(seed.Projects.FirstOrDefault(p => p.Id == id)));
+app.MapGet("/api/v2/projects/{id:int}/schedules/latest", (int id) => Latest(ProjectOf(id)));
 
 app.MapGet("/api/v2/multi-projects/{id:int}/schedules/latest", (int id) => Latest(seed.MultiProjects.FirstOrDefault(p => p.Id == id)));
 
-app.MapPost("/api/v2/projects/{id:int}/schedules", (HttpContext ctx, int id) => Upload(ctx, seed.Projects.FirstOrDefault(p => p.Id == id)));
+app.MapPost("/api/v2/projects/{id:int}/schedules", (HttpContext ctx, int id) => Upload(ctx, ProjectOf(id)));
 
 app.MapPost("/api/v2/multi-projects/{id:int}/schedules", (HttpContext ctx, int id) => Upload(ctx, seed.MultiProjects.FirstOrDefault(p => p.Id == id)));
 
