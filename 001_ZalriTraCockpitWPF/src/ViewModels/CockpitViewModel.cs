@@ -746,14 +746,9 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
         private void DeleteServiceCallback(ServiceInfo serviceAuthInfo)
         {
             // Nothing is removed unless the user answers Yes. A null service is ignored.
-            if (serviceAuthInfo != null && MessageBoxDialog.Show(
-                string.Format(Resources.ConfirmServiceRemoval, serviceAuthInfo.ServiceName),
-                Resources.Confirmation, MessageBoxButton.YesNo, MessageBoxImage.Question) == MessageBoxResult.Yes)
+            if (serviceAuthInfo != null &&
+                new ServiceInfoViewModel(ServerRepositoryService, serviceAuthInfo).RemoveService() == MessageBoxResult.Yes)
             {
-                ServerRepositoryService.RemoveSerivce(serviceAuthInfo);
-                MessageBoxDialog.Show(
-                    string.Format(Resources.ServiceRemoved, serviceAuthInfo.ServiceName),
-                    Resources.ServiceRemovedTitle, MessageBoxButton.OK, MessageBoxImage.None);
                 LoadServices();
             }
         }
