@@ -1,23 +1,16 @@
 // Stand-in for the Planow scheduling server (REST API v3), which cannot be had here. It serves the
 // endpoints PlanowClient calls, with in-memory state seeded from planow.json beside this program.
 // Start: dotnet PlanowServer.dll <port>    (listens on 127.0.0.1 only)
-using System.Text;
 using System.Text.Json;
 
 var seed = JsonSerializer.Deserialize<Seed>(
     File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "planow.json")), new JsonSerializerOptions(JsonSerializerDefaults.Web));
-var tokens = new Dictionary<string, User>();
+var tokens = new BearerTokens<User>();
 var locks = new List<EditLock>();
 var batches = new Dictionary<int, Batch>();
 var nextId = 1;
 
 var app = WebApplication.CreateBuilder().Build();
-
-User UserOf(HttpContext ctx)
-{
-    var header = ctx.Request.Headers.Authorization.ToString();
-    return header.StartsWith("Bearer ") && tokens.TryGetValue(header.Substring(7), out var user) ? user : null;
-}
 
 Project ProjectOf(string id) => seed.Projects.FirstOrDefault(p => p.Id.ToString() == id);
 
@@ -27,15 +20,7 @@ ProjectVersion VersionOf(string projectId, string versionId) =>
 async Task<Dictionary<string, string>> Body(HttpContext ctx) =>
     await ctx.Request.ReadFromJsonAsync<Dictionary<string, string>>();
 
-app.Use(async (ctx, next) =>
-{
-    if (ctx.Request.Path != "/api/v3/authenticate" && UserOf(ctx) == null)
-    {
-        ctx.Response.StatusCode = 401;
-        return;
-    }
-    await next();
-});
+tokens.RequireOn(app, "/api/v3/authenticate");
 
 app.MapPost("/api/v3/authenticate", async (HttpContext ctx) =>
 {
@@ -49,15 +34,13 @@ app.MapPost("/api/v3/authenticate", async (HttpContext ctx) =>
     {
         return Results.Json(new { message = "No license assigned to this user" }, statusCode: 403);
     }
-    var token = Guid.NewGuid().ToString("N");
-    tokens[token] = user;
-    return Results.Json(new { id = user.UserId, token });
+    return Results.Json(new { id = user.UserId, token = tokens.Issue(user) });
 });
 
 app.MapGet("/api/v3/displaysets", () => seed.DisplaySets);
 
 app.MapGet("/api/v3/user-displayset", (HttpContext ctx) =>
-    seed.DisplaySets.First(d => d.DisplaySetSeq == UserOf(ctx).DisplaySetSeq));
+    seed.DisplaySets.First(d => d.DisplaySetSeq == tokens.UserOf(ctx).DisplaySetSeq));
 
 app.MapGet("/api/v3/projects", (string sortKey, int displaySetId) =>
     seed.Projects.Where(p => p.DisplaySets.Contains(displaySetId))
@@ -82,7 +65,7 @@ app.MapPost("/api/v3/kzd", async (HttpContext ctx) =>
 app.MapPost("/api/v3/exclusive-edit", async (HttpContext ctx) =>
 {
     var body = await Body(ctx);
-    var user = UserOf(ctx);
+    var user = tokens.UserOf(ctx);
     var version = VersionOf(body["projectId"], body["versionId"]);
     if (version == null)
     {
@@ -109,7 +92,7 @@ app.MapPost("/api/v3/exclusive-edit-download", async (HttpContext ctx) =>
 app.MapPost("/api/v3/edit/cancel", async (HttpContext ctx) =>
 {
     var body = await Body(ctx);
-    var removed = locks.RemoveAll(l => l.EditingId.ToString() == body["editingId"] && l.UserId == UserOf(ctx).UserId);
+    var removed = locks.RemoveAll(l => l.EditingId.ToString() == body["editingId"] && l.UserId == tokens.UserOf(ctx).UserId);
     return removed == 0 ? Results.NotFound() : Results.Json(new { message = "Editing cancelled" });
 });
 
@@ -203,16 +186,4 @@ record EditLock(int EditingId, string Uuid, string UserId, ProjectVersion Versio
 record Batch(int Id, ProjectVersion Version, byte[] Content)
 {
     public int Polls { get; set; }
-}
-
-/// <summary>
-/// Reads a file's initial contents from the seed as plain text.
-/// </summary>
-class TextBytes : System.Text.Json.Serialization.JsonConverter<byte[]>
-{
-    public override byte[] Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options) =>
-        Encoding.UTF8.GetBytes(reader.GetString());
-
-    public override void Write(Utf8JsonWriter writer, byte[] value, JsonSerializerOptions options) =>
-        writer.WriteStringValue(Encoding.UTF8.GetString(value));
 }

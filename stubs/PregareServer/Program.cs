@@ -1,21 +1,14 @@
 // Stand-in for the Pregare scheduling server (REST API v2), which cannot be had here. It serves the
 // endpoints PregareClient calls, with in-memory state seeded from pregare.json beside this program.
 // Start: dotnet PregareServer.dll <port>    (listens on 127.0.0.1 only)
-using System.Text;
 using System.Text.Json;
 
 var seed = JsonSerializer.Deserialize<Seed>(
     File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "pregare.json")), new JsonSerializerOptions(JsonSerializerDefaults.Web));
-var tokens = new Dictionary<string, string>();
+var tokens = new BearerTokens<string>();
 var nextScheduleId = seed.Projects.Concat(seed.MultiProjects).SelectMany(p => p.Schedules).Max(s => s.Id) + 1;
 
 var app = WebApplication.CreateBuilder().Build();
-
-string UserOf(HttpContext ctx)
-{
-    var header = ctx.Request.Headers.Authorization.ToString();
-    return header.StartsWith("Bearer ") && tokens.TryGetValue(header.Substring(7), out var user) ? user : null;
-}
 
 Project ProjectOf(int id) => seed.Projects.FirstOrDefault(p => p.Id == id);
 
@@ -47,7 +40,7 @@ async Task<IResult> Upload(HttpContext ctx, Project project)
     {
         return Results.NotFound();
     }
-    if (HeldByOther(project, UserOf(ctx)) is { } conflict)
+    if (HeldByOther(project, tokens.UserOf(ctx)) is { } conflict)
     {
         return conflict;
     }
@@ -58,15 +51,7 @@ async Task<IResult> Upload(HttpContext ctx, Project project)
     return Results.Json(new { message = "Schedule stored" });
 }
 
-app.Use(async (ctx, next) =>
-{
-    if (ctx.Request.Path != "/api/v2/authenticate" && UserOf(ctx) == null)
-    {
-        ctx.Response.StatusCode = 401;
-        return;
-    }
-    await next();
-});
+tokens.RequireOn(app, "/api/v2/authenticate");
 
 app.MapPost("/api/v2/authenticate", async (HttpContext ctx) =>
 {
@@ -75,9 +60,7 @@ app.MapPost("/api/v2/authenticate", async (HttpContext ctx) =>
     {
         return Results.Json(new { message = "Invalid user name or password" }, statusCode: 401);
     }
-    var token = Guid.NewGuid().ToString("N");
-    tokens[token] = body["username"];
-    return Results.Json(new { token });
+    return Results.Json(new { token = tokens.Issue(body["username"]) });
 });
 
 app.MapGet("/api/v2/display-sets", (string objectName) =>
@@ -104,7 +87,7 @@ app.MapGet("/api/v2/projects/{id:int}/schedules", (int id) =>
 
 app.MapPost("/api/v2/projects/{id:int}/schedules/check-out", async (HttpContext ctx, int id) =>
 {
-    var user = UserOf(ctx);
+    var user = tokens.UserOf(ctx);
     var project = ProjectOf(id);
     if (project == null)
     {
@@ -142,7 +125,7 @@ app.MapPost("/api/v2/projects/{id:int}/schedules/cancel-check-out", (HttpContext
     {
         return Results.NotFound();
     }
-    if (HeldByOther(project, UserOf(ctx)) is { } conflict)
+    if (HeldByOther(project, tokens.UserOf(ctx)) is { } conflict)
     {
         return conflict;
     }
@@ -216,16 +199,4 @@ class Schedule
     public string Remarks { get; set; }
     [System.Text.Json.Serialization.JsonConverter(typeof(TextBytes))]
     public byte[] Content { get; set; }
-}
-
-/// <summary>
-/// Reads a file's initial contents from the seed as plain text.
-/// </summary>
-class TextBytes : System.Text.Json.Serialization.JsonConverter<byte[]>
-{
-    public override byte[] Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options) =>
-        Encoding.UTF8.GetBytes(reader.GetString());
-
-    public override void Write(Utf8JsonWriter writer, byte[] value, JsonSerializerOptions options) =>
-        writer.WriteStringValue(Encoding.UTF8.GetString(value));
 }
