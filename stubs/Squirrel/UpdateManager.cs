@@ -18,6 +18,11 @@ namespace Squirrel
     {
         private readonly string feed;
 
+        /// <summary>
+        /// The newest full package that the last CheckForUpdate found, which UpdateApp installs.
+        /// </summary>
+        private ReleaseEntry newest;
+
         public UpdateManager(string urlOrPath)
         {
             feed = urlOrPath.TrimEnd('/', '\\');
@@ -44,7 +49,7 @@ namespace Squirrel
         {
             var releases = System.Text.Encoding.UTF8.GetString(await Fetch("RELEASES"));
             // Each line is "<sha1> <name>-<version>-full.nupkg <size>"; delta packages are left out.
-            var newest = Regex.Matches(releases, @"[^\s]+-(\d+(?:\.\d+){1,3})-full\.nupkg")
+            newest = Regex.Matches(releases, @"[^\s]+-(\d+(?:\.\d+){1,3})-full\.nupkg")
                 .Cast<Match>()
                 .Select(m => new ReleaseEntry { Version = new SemanticVersion(m.Groups[1].Value), Filename = m.Value })
                 .OrderBy(e => e.Version.Version)
@@ -55,7 +60,7 @@ namespace Squirrel
 
         public async Task UpdateApp()
         {
-            var entry = (await CheckForUpdate()).FutureReleaseEntry ?? throw new InvalidOperationException("RELEASES names no full package.");
+            var entry = (newest ?? (await CheckForUpdate()).FutureReleaseEntry) ?? throw new InvalidOperationException("RELEASES names no full package.");
             var target = Path.Combine(InstallRoot, "app-" + entry.Version);
             using var zip = new ZipArchive(new MemoryStream(await Fetch(entry.Filename)));
             foreach (var file in zip.Entries.Where(e => e.FullName.StartsWith("lib/net45/") && e.Name != ""))
