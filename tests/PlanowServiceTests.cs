@@ -159,7 +159,7 @@ namespace ZalriTra.Cockpit.Tests
             var project = await SignInAndFind(alice, "Boiler house");
             await alice.GetVersionInfo(project);
 
-            var error = await Assert.ThrowsAsync<KzdUploadFailedException>(() => alice.UploadKzd(project, Editor.TempFile(""), "", ""));
+            var error = await Assert.ThrowsAsync<KzdUploadFailedException>(() => alice.UploadKzd(project, Editor.TempFile(""), null, ""));
 
             Assert.Equal("The uploaded file is empty.", error.Details);
         }

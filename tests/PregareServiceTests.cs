@@ -123,7 +123,7 @@ namespace ZalriTra.Cockpit.Tests
 
             await dave.Process(project, true);
             await dave.UploadKzd(project, Editor.TempFile("warehouse r2"), "roof", "2.0");
-            await dave.UploadKzd(multiProject, Editor.TempFile("inland r2"), "", "");
+            await dave.UploadKzd(multiProject, Editor.TempFile("inland r2"), null, null);
             await dave.Process(project, false);
             await dave.Process(multiProject, true);
 
@@ -132,9 +132,14 @@ namespace ZalriTra.Cockpit.Tests
         }
 
         [Fact]
-        public async Task AWrongPasswordIsUnauthorized()
+        public async Task AWrongPasswordIsUnauthorizedAndBorrowsNoOtherSignIn()
         {
-            await Assert.ThrowsAsync<UnauthorizedException>(() => SignIn("dave", new Editor(), password: "wrong"));
+            await SignIn("erin", new Editor());
+            var info = new ServiceInfo { ServiceName = "Yard", ServiceURL = Servers.PregareUrl, UserId = "dave", Password = "wrong", ServerType = ServerType.PREGARE };
+            var service = new PregareService(info, forbidden => false, new Editor().Launch);
+
+            await Assert.ThrowsAsync<UnauthorizedException>(() => service.Authenticate());
+            await Assert.ThrowsAsync<UnauthorizedException>(() => service.FetchProjects());
         }
     }
 }

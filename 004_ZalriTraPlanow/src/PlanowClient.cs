@@ -227,7 +227,7 @@ namespace ZalriTra.Planow
                 content.Add(new StreamContent(fs), "file", "upload.kzd"); // kzdの場合
                 // Both keys must be present in ps or the indexer throws KeyNotFoundException.
                 content.Add(new StringContent(ps["versionId"]), "versionId");
-                content.Add(new StringContent(ps["remarks"]), "remarks");
+                content.Add(new StringContent(ps["remarks"] ?? ""), "remarks");
                 var the_const = "true";
                 // continueEditing is always "true", so an upload never releases the edit lock.
                 content.Add(new StringContent(the_const), "continueEditing");

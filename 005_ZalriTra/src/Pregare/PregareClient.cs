@@ -14,8 +14,8 @@ using ZalriTra.ClientCommon.Exceptions;
 namespace ZalriTra.Pregare
 {
     /// <summary>
-    /// Thin wrapper over the service's v2 REST API; every call shares one static HttpClient, and
-    /// non-success statuses surface as typed exceptions.
+    /// Thin wrapper over the service's v2 REST API; every call shares one static HttpClient, each
+    /// request carries its own client's token, and non-success statuses surface as typed exceptions.
     /// </summary>
     public class PregareClient
     {
@@ -35,8 +35,8 @@ namespace ZalriTra.Pregare
                 {"password", password}
             };
 
-            // No token is sent yet because AuthToken is still empty, so AddAuthorization leaves
-            // the header as it was.
+            // No token is sent yet because AuthToken is still empty, so AddAuthorization adds no
+            // header.
             var jsonResult = await PostJson("/api/v2/authenticate", ps);
             var response = JsonSerializer.Deserialize<AuthenticateResponse>(jsonResult);
 
@@ -208,9 +208,8 @@ namespace ZalriTra.Pregare
             MultipartFormDataContent content = new MultipartFormDataContent();
             foreach (var p in ps)
             {
-                // A null value would throw here on ToString; all callers pass non-null
-                // dictionaries, but version or remarks may be null.
-                content.Add(new StringContent(p.Value.ToString()), p.Key);
+                // Version or remarks may be null; they are sent as empty text.
+                content.Add(new StringContent(p.Value?.ToString() ?? ""), p.Key);
             }
             content.Add(new StreamContent(fs), name, "upload.kzd");
             return content;
@@ -221,14 +220,15 @@ namespace ZalriTra.Pregare
         /// </summary>
         private async Task<HttpContent> PostAsync(string path, HttpContent content)
         {
-            AddAuthorization();
-            var response = await HttpClient.PostAsync(this.GetApiUrl(path), content);
+            var request = new HttpRequestMessage(HttpMethod.Post, this.GetApiUrl(path)) { Content = content };
+            AddAuthorization(request);
+            var response = await HttpClient.SendAsync(request);
             return GetContent(response);
         }
 
         /// <summary>
-        /// Shared by all instances, so the default headers are shared as well; clients holding
-        /// different tokens overwrite each other's Authorization.
+        /// Shared by all instances, so Authorization goes on each request rather than on the
+        /// shared default headers.
         /// </summary>
         private static HttpClient HttpClient { get; } = new HttpClient();
 
@@ -240,8 +240,9 @@ namespace ZalriTra.Pregare
 
         private async Task<HttpContent> GetAsync(string path)
         {
-            AddAuthorization();
-            var response = await HttpClient.GetAsync(this.GetApiUrl(path));
+            var request = new HttpRequestMessage(HttpMethod.Get, this.GetApiUrl(path));
+            AddAuthorization(request);
+            var response = await HttpClient.SendAsync(request);
             return GetContent(response);
         }
 
@@ -265,13 +266,12 @@ namespace ZalriTra.Pregare
             return response.Content;
         }
 
-        private void AddAuthorization()
+        private void AddAuthorization(HttpRequestMessage request)
         {
-            // With an empty token the previous header stays on the shared client, including one
-            // set by another instance.
+            // With an empty token the request goes out without Authorization.
             if (!string.IsNullOrEmpty(AuthToken))
             {
-                HttpClient.DefaultRequestHeaders.Authorization = new AuthenticationHeaderValue("Bearer", this.AuthToken);
+                request.Headers.Authorization = new AuthenticationHeaderValue("Bearer", this.AuthToken);
             }
         }
 
