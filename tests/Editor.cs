@@ -13,13 +13,13 @@ namespace ZalriTra.Cockpit.Tests
     /// </summary>
     class Editor
     {
-        public List<(string Content, object Target, string Title, bool IsEditing, Process Process)> Launches { get; } = new();
+        public List<(string Content, object Target, string Title, bool IsEditing, Process Process, FileInfo File)> Launches { get; } = new();
 
         public Process Launch(FileInfo kzd, object target, string title, bool isEditing)
         {
             var process = Process.Start(new ProcessStartInfo("sleep", "1") { UseShellExecute = false });
             process.EnableRaisingEvents = true;
-            Launches.Add((File.ReadAllText(kzd.FullName), target, title, isEditing, process));
+            Launches.Add((File.ReadAllText(kzd.FullName), target, title, isEditing, process, kzd));
             return process;
         }
 

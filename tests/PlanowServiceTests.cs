@@ -144,8 +144,10 @@ namespace ZalriTra.Cockpit.Tests
             var alice = Planow("alice", editor);
             var project = await SignInAndFind(alice, "Turbine hall");
             await alice.Process(project, true);
+            File.WriteAllText(editor.Launches[0].File.FullName, "turbine v2 edited");
+            await alice.Process(alice.Projects.Single(p => p.Name == "Boiler house"), false);
 
-            await alice.UploadKzd(project, Editor.TempFile("turbine v2 edited"), "new piping", "");
+            await alice.UploadKzd(project, editor.Launches[0].File, "new piping", "");
             await alice.Process(project, false);
 
             Assert.Equal("turbine v2 edited", editor.Launches.Last().Content);

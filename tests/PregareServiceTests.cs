@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using Xunit;
@@ -122,12 +123,14 @@ namespace ZalriTra.Cockpit.Tests
             var multiProject = dave.MultiProjects.Single(p => p.Name == "Inland");
 
             await dave.Process(project, true);
-            await dave.UploadKzd(project, Editor.TempFile("warehouse r2"), "roof", "2.0");
+            File.WriteAllText(editor.Launches[0].File.FullName, "warehouse r2");
+            await dave.Process(multiProject, true);
+            await dave.UploadKzd(project, editor.Launches[0].File, "roof", "2.0");
             await dave.UploadKzd(multiProject, Editor.TempFile("inland r2"), null, null);
             await dave.Process(project, false);
             await dave.Process(multiProject, true);
 
-            Assert.Equal(new[] { "warehouse r1", "warehouse r2", "inland r2" }, editor.Launches.Select(l => l.Content));
+            Assert.Equal(new[] { "warehouse r1", "inland r1", "warehouse r2", "inland r2" }, editor.Launches.Select(l => l.Content));
             editor.Launches.First().Process.WaitForExit();
         }
 

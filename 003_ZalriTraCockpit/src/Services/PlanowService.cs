@@ -207,7 +207,7 @@ namespace ZalriTra.Cockpit.Services
             var projectId = project.Id;
             var versionId = vinfo.VersionId.Value;
             int? planSetId = planset?.Id;
-            var newKzd = FolderService.MakeDownloadFilePath(this.AuthInfo.Id, "download.kzd");
+            var newKzd = FolderService.MakeDownloadFilePath(this.AuthInfo.Id, $"project-{projectId}-{planSetId ?? -1}.kzd");
             // 更新モードならば排他制御
             // 更新編集を同時に複数の人が行うことはないので排他制御はユーザ指定ではなくこちら側で判断する
             if (edit)

@@ -106,9 +106,8 @@ namespace ZalriTra.Cockpit.Services
         /// </summary>
         public async Task CreateSchedule(PregareProject project, int templateId)
         {
-            // Every download for this server reuses the same file name, so a later download
-            // overwrites the earlier file.
-            var downloadFile = FolderService.MakeDownloadFilePath(ServiceAuthInfo.Id, "download.kzd");
+            // Each project has a file of its own, so opening another project leaves this one alone.
+            var downloadFile = FolderService.MakeDownloadFilePath(ServiceAuthInfo.Id, $"project-{project.Id}.kzd");
             FileInfo file = await PregareClient.CheckOut(project.Id, templateId, downloadFile);
             var process = LaunchKouteizu(file, project, project.Name, true);
             // The handler is async void, so its errors are shown here; the project is queried
@@ -135,7 +134,7 @@ namespace ZalriTra.Cockpit.Services
         /// </summary>
         private async Task Process(PregareProject project, bool edit)
         {
-            var fileInfo = FolderService.MakeDownloadFilePath(ServiceAuthInfo.Id, "download.kzd");
+            var fileInfo = FolderService.MakeDownloadFilePath(ServiceAuthInfo.Id, $"project-{project.Id}.kzd");
             if (edit == false)
             {
                 FileInfo file = await PregareClient.DownloadSchedule(project.Id, fileInfo);
@@ -241,7 +240,7 @@ namespace ZalriTra.Cockpit.Services
         /// </summary>
         private async Task Process(PregareMultiProject multiProject)
         {
-            var fileInfo = FolderService.MakeDownloadFilePath(ServiceAuthInfo.Id, "download.kzd");
+            var fileInfo = FolderService.MakeDownloadFilePath(ServiceAuthInfo.Id, $"multi-project-{multiProject.Id}.kzd");
             FileInfo file = await PregareClient.DownloadMultiProjectSchedule(multiProject.Id, fileInfo);
             var process = LaunchKouteizu(file, multiProject, multiProject.Name, true);
         }
