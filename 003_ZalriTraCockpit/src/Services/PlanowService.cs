@@ -215,8 +215,17 @@ namespace ZalriTra.Cockpit.Services
                 try
                 {
                     var (editingId, uuid) = await this.PlanowClient.ExclusiveEdit(projectId, versionId, planSetId);
-                    var kzd = await this.PlanowClient.ExclusiveEditDownload(editingId, uuid, planSetId, newKzd);
-                    return (kzd, editingId.ToString(), true);
+                    try
+                    {
+                        var kzd = await this.PlanowClient.ExclusiveEditDownload(editingId, uuid, planSetId, newKzd);
+                        return (kzd, editingId.ToString(), true);
+                    }
+                    catch (Exception)
+                    {
+                        // ロックを取得済みなので、ダウンロードに失敗したら解除してから投げ直す
+                        await this.CancelEditing(project, editingId.ToString(), true);
+                        throw;
+                    }
                 }
                 catch (ConflictException e)
                 {   // 衝突だから親クラスで処理することを期待している
