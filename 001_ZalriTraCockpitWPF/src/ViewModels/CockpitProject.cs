@@ -57,10 +57,10 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
         public bool LazyLoaded { get; set; }
         internal override void OnExpanded(bool expanded)
         {
-            // Discarded task: expanding starts the load and returns at once, so nothing waits for
-            // it and an exception thrown by it is not observed here. LazyLoaded is set only after
-            // a load finishes, so expanding again while one is still running starts another load.
-            if (expanded && !LazyLoaded) _ = LoadPlanSets();
+            // Expanding starts the load and returns at once; a failure is shown by ShowErrors.
+            // LazyLoaded is set only after a load finishes, so expanding again while one is still
+            // running starts another load.
+            if (expanded && !LazyLoaded) CockpitViewModel.ShowErrors(LoadPlanSets());
         }
         public PlanowService PlanowService { get; set; }
         public async Task LoadPlanSets()
@@ -105,7 +105,7 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
         public override bool CanBrowse { get => false; }
         internal override void OnExpanded(bool expanded)
         {
-            if (expanded && !LazyLoaded) _ = LoadProjects(DisplaySetId);
+            if (expanded && !LazyLoaded) CockpitViewModel.ShowErrors(LoadProjects(DisplaySetId));
         }
         public PregareService PregareService { get; set; }
         public async Task LoadProjects(int displaySetId)
@@ -135,7 +135,7 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
         public override bool CanBrowse { get => false; }
         internal override void OnExpanded(bool expanded)
         {
-            if (expanded && !LazyLoaded) _ = LoadMultiProjects(DisplaySetId);
+            if (expanded && !LazyLoaded) CockpitViewModel.ShowErrors(LoadMultiProjects(DisplaySetId));
         }
         public PregareService PregareService { get; set; }
         public async Task LoadMultiProjects(int displaySetId)

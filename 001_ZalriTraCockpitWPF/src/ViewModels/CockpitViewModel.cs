@@ -95,7 +95,7 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
             {
                 _selectedDisplaySet = value;
                 NotifyPropertyChanged();
-                UpdateProjectTreeView(value);
+                ShowErrors(UpdateProjectTreeView(value));
             }
         }
         public Displayset SelectedMultiProjectDisplaySet
@@ -689,6 +689,21 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
             MessageBox.Show(
                 string.Format(Resources.FailedToUpload, serviceTypeName), 
                 Resources.Error, MessageBoxButton.OK, MessageBoxImage.Error);
+        }
+
+        /// <summary>
+        /// Shows the error of a task that a setter or an expand cannot await.
+        /// </summary>
+        internal static async void ShowErrors(Task task)
+        {
+            try
+            {
+                await task;
+            }
+            catch (Exception ex)
+            {
+                HandleException(ex);
+            }
         }
 
         public static void HandleException(Exception ex)
