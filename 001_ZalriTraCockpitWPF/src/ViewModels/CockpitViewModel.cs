@@ -227,7 +227,9 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
 
         public bool OnClosing()
         {
-            if (RunningKouteizu != null)
+            // Taken once, because the Exited handler may clear RunningKouteizu at any time.
+            var running = RunningKouteizu;
+            if (running != null)
             {
                 Log.Information("OnClose: Found Running Process");
 
@@ -239,7 +241,7 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
 
                 // Once we forcibly say to exit in terminateUran, uran sometimes keeps handle in read-only mode
                 // Let's wait for it to exit before exiting this app
-                RunningKouteizu.Process.WaitForExit();
+                running.Process.WaitForExit();
                 // Waiting for the process to exit is not always enough: the editor can still hold
                 // the schedule file open in read-only mode for a moment after it exits. The extra
                 // two seconds give it time to release the file before the app shuts down.
@@ -253,7 +255,9 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
         private bool UploadOrKillUran(string confirmationMessage, bool confirmEvenIfNotEditing = false, bool appClosing = false)
         {
             // Precondition: RunningKouteizu is not null. Every caller checks this before calling.
-            if (RunningKouteizu.IsEditing)
+            // It is taken once, because the Exited handler may clear it while a dialog is open.
+            var running = RunningKouteizu;
+            if (running.IsEditing)
             {
                 switch (ConfirmUpload(confirmationMessage, appClosing))
                 {
@@ -274,7 +278,7 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
             }
             // The editor is terminated only on the "No" path, or when nothing is being edited and
             // the user agreed or was not asked.
-            ProcessUtil.TerminateUran(RunningKouteizu.AppWin, true);
+            ProcessUtil.TerminateUran(running.AppWin, true);
             return true;
         }
 
@@ -943,8 +947,9 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
             process.Exited += (o, e) =>
             {
                 // Exited is raised on a thread-pool thread, not the UI thread. Clearing
-                // RunningKouteizu re-enables project opening without closing prompts.
-                RunningKouteizu = null;
+                // RunningKouteizu re-enables project opening without closing prompts. Only this
+                // editor's record is cleared; a newer editor may already be registered.
+                if (RunningKouteizu?.Process == process) RunningKouteizu = null;
                 NotifyPropertyChanged(nameof(UploadButtonEnabled));
                 NotifyPropertyChanged(nameof(KillUranButtonEnabled));
                 NotifyPropertyChanged(nameof(ServerListButtonEnabled));
