@@ -31,6 +31,7 @@ namespace ZalriTra.Cockpit.WPF
                 if (info == null)
                 {
                     model.UpdateAvailable = false;
+                    return;
                 }
 
                 var current = info.CurrentlyInstalledVersion?.Version ?? new NuGet.SemanticVersion("0.0.0.0");

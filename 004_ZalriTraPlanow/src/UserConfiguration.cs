@@ -24,7 +24,7 @@ namespace ZalriTra.Planow
             return new StringBuilder()
                             .Append("UserId = '").Append(this.UserId).Append("', ")
                             .Append("Pwd = '").Append(string.IsNullOrEmpty(this.Pwd) ? "" : "********").Append("', ")
-                            .Append("TimeOut = ").Append(this.Timeout).Append("', ")
+                            .Append("TimeOut = ").Append(this.Timeout).Append(", ")
                             .Append("ViewUserId = ").Append(this.ViewUserId).ToString();
         }
     }

@@ -77,7 +77,7 @@ namespace ZalriTra.Cockpit.Services
         internal List<ServiceInfo> LoadInitialServices()
         {
             string file = GetApplicationFilePath("Settings.yaml");
-            Log.Information("LoadInitialServices from ${file}");
+            Log.Information("LoadInitialServices from {file}", file);
             try
             {
                 if (File.Exists(file) == false)
