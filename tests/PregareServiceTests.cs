@@ -12,12 +12,17 @@ namespace ZalriTra.Cockpit.Tests
     public class PregareServiceTests
     {
         /// <summary>
-        /// Signs in; the view-only question records whether editing was forbidden and gets the answer given.
+        /// The view-only question records whether editing was forbidden and gets the answer given.
         /// </summary>
-        static async Task<PregareService> SignIn(string user, Editor editor, List<bool> asked = null, bool viewOnly = true, string password = null)
+        static PregareService Pregare(string user, Editor editor, List<bool> asked = null, bool viewOnly = true, string password = null)
         {
             var info = new ServiceInfo { ServiceName = "Yard", ServiceURL = Servers.PregareUrl, UserId = user, Password = password ?? user + "-pw", ServerType = ServerType.PREGARE };
-            var service = new PregareService(info, forbidden => { asked?.Add(forbidden); return viewOnly; }, editor.Launch);
+            return new PregareService(info, forbidden => { asked?.Add(forbidden); return viewOnly; }, editor.Launch);
+        }
+
+        static async Task<PregareService> SignIn(string user, Editor editor, List<bool> asked = null, bool viewOnly = true)
+        {
+            var service = Pregare(user, editor, asked, viewOnly);
             await service.Authenticate();
             return service;
         }
@@ -138,8 +143,7 @@ namespace ZalriTra.Cockpit.Tests
         public async Task AWrongPasswordIsUnauthorizedAndBorrowsNoOtherSignIn()
         {
             await SignIn("erin", new Editor());
-            var info = new ServiceInfo { ServiceName = "Yard", ServiceURL = Servers.PregareUrl, UserId = "dave", Password = "wrong", ServerType = ServerType.PREGARE };
-            var service = new PregareService(info, forbidden => false, new Editor().Launch);
+            var service = Pregare("dave", new Editor(), password: "wrong");
 
             await Assert.ThrowsAsync<UnauthorizedException>(() => service.Authenticate());
             await Assert.ThrowsAsync<UnauthorizedException>(() => service.FetchProjects());
