@@ -26,7 +26,7 @@ namespace ZalriTra.Cockpit.Tests
             repository.UpdateService(stored);
             Assert.Equal("Plant A", repository.LoadServices().Single().ServiceName);
 
-            repository.RemoveSerivce(stored);
+            repository.RemoveService(stored);
             Assert.Empty(repository.LoadServices());
         }
 

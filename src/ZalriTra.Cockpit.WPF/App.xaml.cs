@@ -10,13 +10,13 @@ namespace ZalriTra.Cockpit.WPF
 {
     public partial class App : Application
     {
-        private const string MutextName = "ZalriTra.Cockpit.WPF";
+        private const string MutexName = "ZalriTra.Cockpit.WPF";
 
         /// <summary>
         /// A named mutex is visible to other processes, so a second copy of the app sees that the
         /// first one owns it.
         /// </summary>
-        private static readonly Mutex Mutex = new Mutex(false, MutextName);
+        private static readonly Mutex Mutex = new Mutex(false, MutexName);
         static bool _hasHandle = false;
 
         public App()

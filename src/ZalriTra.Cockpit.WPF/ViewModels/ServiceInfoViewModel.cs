@@ -105,7 +105,7 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
                 Resources.Confirmation, MessageBoxButton.YesNo, MessageBoxImage.Question);
             if (result == MessageBoxResult.Yes)
             {
-                serverRepositoryService.RemoveSerivce(service);
+                serverRepositoryService.RemoveService(service);
                 MessageBoxDialog.Show(
                     string.Format(Resources.ServiceRemoved, service.ServiceName),
                     Resources.ServiceRemovedTitle, MessageBoxButton.OK, MessageBoxImage.None);

@@ -24,6 +24,6 @@ namespace ZalriTra.Cockpit.Services
         /// <summary>
         /// Matches by Id and removes only the first match.
         /// </summary>
-        void RemoveSerivce(ServiceInfo service);
+        void RemoveService(ServiceInfo service);
     }
 }

@@ -272,7 +272,7 @@ namespace ZalriTra.Cockpit.Services
 
         private async Task UploadKzd(PregareMultiProject multiProject, FileInfo file, string remarks, string version)
         {
-            await PregareClient.UploadMultiProjectSchdule(multiProject.Id, file, version, remarks, false);
+            await PregareClient.UploadMultiProjectSchedule(multiProject.Id, file, version, remarks, false);
         }
 
         public async Task Authenticate()

@@ -91,7 +91,7 @@ namespace ZalriTra.Cockpit.Services
         /// Removes the first entry with a matching Id; the break is needed because removing inside
         /// the foreach would otherwise throw on the next step.
         /// </summary>
-        public void RemoveSerivce(ServiceInfo service)
+        public void RemoveService(ServiceInfo service)
         {
             var services = LoadServices();
             foreach (var s in services)

@@ -160,7 +160,7 @@ namespace ZalriTra.Pregare
             }
         }
 
-        public async Task UploadMultiProjectSchdule(int multiProjectId, FileInfo file, string version, string remarks, bool forceUpload = false)
+        public async Task UploadMultiProjectSchedule(int multiProjectId, FileInfo file, string version, string remarks, bool forceUpload = false)
         {
             using (FileStream fs = new FileStream(file.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
             {
