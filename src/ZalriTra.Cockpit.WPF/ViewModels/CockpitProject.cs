@@ -8,15 +8,15 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
 {
     public class CockpitProject : BaseViewModel
     {
-        private bool _IsExpanded = false;
+        private bool _isExpanded = false;
         public bool IsExpanded
         {
-            get => _IsExpanded;
+            get => _isExpanded;
             set
             {
                 // OnExpanded runs on every set, including collapse and setting the same value
                 // again; subclasses check the flag and LazyLoaded themselves.
-                _IsExpanded = value;
+                _isExpanded = value;
                 NotifyPropertyChanged(nameof(IsExpanded));
                 OnExpanded(value);
             }

@@ -54,11 +54,11 @@ namespace ZalriTra.Cockpit.Utils
             return (kouteizu, appWin);
         }
 
-        public static void ResizeKouteizu(IntPtr appWin, Control ParentWindow)
+        public static void ResizeKouteizu(IntPtr appWin, Control parentWindow)
         {
             if (appWin != IntPtr.Zero)
             {
-                MoveWindow(appWin, 0, 0, ParentWindow.Width, ParentWindow.Height, 1);
+                MoveWindow(appWin, 0, 0, parentWindow.Width, parentWindow.Height, 1);
             }
         }
 
