@@ -228,9 +228,8 @@ namespace ZalriTra.Planow
                 // Both keys must be present in ps or the indexer throws KeyNotFoundException.
                 content.Add(new StringContent(ps["versionId"]), "versionId");
                 content.Add(new StringContent(ps["remarks"] ?? ""), "remarks");
-                var the_const = "true";
                 // continueEditing is always "true", so an upload never releases the edit lock.
-                content.Add(new StringContent(the_const), "continueEditing");
+                content.Add(new StringContent("true"), "continueEditing");
                 var response = await HttpClient.PostAsync(Option.GetApiUrl(Api.KZD_VERSION_UPLOAD), content);
                 // The response is read inside the using block because the file stream must stay
                 // open until PostAsync has sent it.

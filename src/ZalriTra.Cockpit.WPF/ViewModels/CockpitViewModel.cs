@@ -499,11 +499,11 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
                         Children = new ObservableCollection<CockpitProject> { new DummyProject() },
                         PlanowService = ps,
                     });
-                Projects = new ObservableCollection<CockpitProject>(ppList.Cast<CockpitProject>());
+                Projects = new ObservableCollection<CockpitProject>(ppList);
             }
             if (service is PregareService pregareService)
             {
-                var final = new PregareProjectListProject()
+                var projectList = new PregareProjectListProject()
                 {
                     Name = Resources.Project,
                     DisplaySetId = id,
@@ -513,13 +513,13 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
                 // For Pregare the tree always holds exactly two roots: the project list at index 0
                 // and the multi-project list at index 1, built by MakePregareProjectList. Only the
                 // root at index 0 is replaced, so the multi-project list stays as it is.
-                Projects[0] = (CockpitProject)final;
+                Projects[0] = projectList;
                 // Children and IsExpanded are set only after the node is placed in the tree.
                 // Flipping IsExpanded from false to true there fires the expand handling, and the
                 // single DummyProject child keeps an expander arrow showing until real children
                 // are loaded.
-                final.Children = new ObservableCollection<CockpitProject> { new DummyProject() };
-                final.IsExpanded = true;
+                projectList.Children = new ObservableCollection<CockpitProject> { new DummyProject() };
+                projectList.IsExpanded = true;
             }
         }
 

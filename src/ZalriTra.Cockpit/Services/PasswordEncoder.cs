@@ -15,7 +15,7 @@ namespace ZalriTra.Cockpit.Services
 
         internal static string Decode(string s)
         {
-            return Encryptor.Decrypt(s); ;
+            return Encryptor.Decrypt(s);
         }
     }
 }

@@ -138,7 +138,7 @@ namespace ZalriTra.Cockpit.Services
             if (edit == false)
             {
                 FileInfo file = await PregareClient.DownloadSchedule(project.Id, fileInfo);
-                var process = LaunchKouteizu(file, project, project.Name, edit);
+                LaunchKouteizu(file, project, project.Name, edit);
             }
             else
             {
@@ -159,7 +159,7 @@ namespace ZalriTra.Cockpit.Services
                         if (viewOnly)
                         {
                             FileInfo f = await PregareClient.DownloadSchedule(project.Id, fileInfo);
-                            var process = LaunchKouteizu(f, project, project.Name, false);
+                            LaunchKouteizu(f, project, project.Name, false);
                         }
                     }
                     else
@@ -184,11 +184,11 @@ namespace ZalriTra.Cockpit.Services
                         };
                     }
                 }
-                catch (ForbiddenException _)
+                catch (ForbiddenException ex)
                 {
                     if (edit == false)
                     {
-                        throw _;
+                        throw ex;
                     }
                     else
                     {
@@ -196,14 +196,14 @@ namespace ZalriTra.Cockpit.Services
                         if (viewOnly)
                         {
                             FileInfo file = await PregareClient.DownloadSchedule(project.Id, fileInfo);
-                            var process = LaunchKouteizu(file, project, project.Name, false);
+                            LaunchKouteizu(file, project, project.Name, false);
                         }
                     }
                 }
-                catch (ConflictException _)
+                catch (ConflictException)
                 {
                     FileInfo file = await PregareClient.DownloadSchedule(project.Id, fileInfo);
-                    var process = LaunchKouteizu(file, project, project.Name, false);
+                    LaunchKouteizu(file, project, project.Name, false);
                 }
             }
         }
@@ -242,7 +242,7 @@ namespace ZalriTra.Cockpit.Services
         {
             var fileInfo = FolderService.MakeDownloadFilePath(ServiceAuthInfo.Id, $"multi-project-{multiProject.Id}.kzd");
             FileInfo file = await PregareClient.DownloadMultiProjectSchedule(multiProject.Id, fileInfo);
-            var process = LaunchKouteizu(file, multiProject, multiProject.Name, true);
+            LaunchKouteizu(file, multiProject, multiProject.Name, true);
         }
 
         /// <summary>
