@@ -33,9 +33,9 @@ namespace ZalriTra.Cockpit.Utils
         public static void TerminateUran(IntPtr hwnd, bool overrideModifiedFlag=false)
         {
             if (overrideModifiedFlag){
-                PostMessage(hwnd, WM_T_CLEAR_MODIFIED, new IntPtr(0), new IntPtr(0));
+                PostMessage(hwnd, WM_T_CLEAR_MODIFIED, IntPtr.Zero, IntPtr.Zero);
             }
-            PostMessage(hwnd, WM_COMMAND, new IntPtr(ID_APP_EXIT), new IntPtr(0));
+            PostMessage(hwnd, WM_COMMAND, new IntPtr(ID_APP_EXIT), IntPtr.Zero);
         }
 
         public static (Process, IntPtr) LaunchKouteizu(FileInfo kzdFile, Control parentWindow, bool isEditing)
