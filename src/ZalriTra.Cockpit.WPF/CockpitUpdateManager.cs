@@ -14,7 +14,7 @@ namespace ZalriTra.Cockpit.WPF
     {
         public async Task CheckForUpdate(Window owner, CockpitViewModel model, bool forced = false)
         {
-            // Runs inside the try below, so a failure to read the URL is not caught and reaches
+            // Runs before the try below, so a failure to read the URL is not caught and reaches
             // the caller.
             var manifestUrl = SettingsService.GetUpdaterUrl();
             try

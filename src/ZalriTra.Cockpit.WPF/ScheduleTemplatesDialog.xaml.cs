@@ -13,14 +13,14 @@ namespace ZalriTra.Cockpit.WPF
     {
         /// <summary>
         /// Selected templates id
-        /// <summary>
+        /// </summary>
         public int SelectedTemplateId { get; set; }
 
         private ScheduleTemplatesViewModel ViewModel;
 
         /// <summary>
         /// Constructor
-        /// <summary>
+        /// </summary>
         public ScheduleTemplatesDialog(ScheduleTemplatesViewModel viewModel)
         {
             this.InitializeComponent();
@@ -30,7 +30,7 @@ namespace ZalriTra.Cockpit.WPF
 
         /// <summary>
         /// Window is shown
-        /// <summary>
+        /// </summary>
         private void Window_Loaded(object sender, RoutedEventArgs routedEventArgs)
         {
             // Templates are fetched when the window loads, not in the constructor.
@@ -39,12 +39,12 @@ namespace ZalriTra.Cockpit.WPF
 
         /// <summary>
         /// The command to be called when the user selects a scheduleTemplate
-        /// <summary>
+        /// </summary>
         public ICommand CreateScheduleCommand => new RelayCommand<PregareScheduleTemplate>(CreateScheduleCallback);
 
         /// <summary>
         /// Callback, to be called when the user selects a scheduleTemplate
-        /// <summary>
+        /// </summary>
         public void CreateScheduleCallback(PregareScheduleTemplate scheduleTemplate)
         {
             // A null template gives Id 0 and still closes the dialog with success, so callers
