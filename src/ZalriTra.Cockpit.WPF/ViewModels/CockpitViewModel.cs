@@ -37,8 +37,8 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
 
         private readonly CockpitUpdateManager updateManager = new CockpitUpdateManager();
         private bool _projectOpening;
-        private IServerService _serverService;
-        private ObservableCollection<ServiceInfo> _servers;
+        private IServerService _currentService;
+        private ObservableCollection<ServiceInfo> _services;
         private RunningKouteizu _runningKouteizu;
 
         public IServerRepositoryService ServerRepositoryService { get; }
@@ -167,10 +167,10 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
 
         public IServerService CurrentService
         {
-            get => _serverService;
+            get => _currentService;
             set
             {
-                _serverService = value;
+                _currentService = value;
                 NotifyPropertyChanged();
             }
         }
@@ -179,10 +179,10 @@ namespace ZalriTra.Cockpit.WPF.ViewModels
 
         public ObservableCollection<ServiceInfo> Services
         {
-            get => _servers;
+            get => _services;
             set
             {
-                _servers = value;
+                _services = value;
                 NotifyPropertyChanged();
             }
         }
